@@ -132,8 +132,7 @@ namespace ZKC3Connector
                     this._connected = false;
                 else
                     this._connected = true;
-                // Result is never set, so this returns false whether or not the connect succeeded.
-                // The outcome is recorded only in _connected.
+                Result = this._connected;
                 return Result;
             }
             catch (Exception ex)
@@ -219,9 +218,7 @@ namespace ZKC3Connector
 
         public override bool CheckConnection()
         {
-            // result starts true and is never set to false. This method therefore returns true
-            // whatever GetRTLog reports; the call only touches the link.
-            bool result = true;
+            bool result = false;
             int BufferSize = 256;
             byte[] Buffer256 = new byte[BufferSize];
             try
@@ -238,7 +235,7 @@ namespace ZKC3Connector
 
         public bool CheckConnect()
         {
-            bool result = true;
+            bool result = false;
             int BufferSize = 256;
             byte[] Buffer256 = new byte[BufferSize];
 
