@@ -39,7 +39,7 @@ namespace C3Panel
                 Tables[table] = new List<Dictionary<string, string>>();
         }
 
-        public DateTime Now
+        private DateTime Now
         {
             get { return DateTime.Now + _clockOffset; }
         }
