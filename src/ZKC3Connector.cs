@@ -181,7 +181,7 @@ namespace ZKC3Connector
                     foreach (String str1 in StrArr)
                     {
                         Arr = str1.Split(',');
-                        if (Arr.Length > 2)
+                        if (Arr.Length > 6)
                         {
                             // Records whose employee field is "0" are not reported. Field 0 is the
                             // event time, 1 the employee, 5 the event code and 6 the verify mode.
@@ -387,6 +387,10 @@ namespace ZKC3Connector
 
             try
             {
+                // Only the whole log can be deleted here: a period is refused and reported.
+                if (byPeriod)
+                    throw new Exception();
+
                 // "*" as the data argument targets all records of the transaction table.
                 if (DeleteDeviceData(h, "transaction", "*", "") >= 0)
                 {
@@ -500,7 +504,7 @@ namespace ZKC3Connector
                 // the result is an int, only years up to about 2066 fit.
                 int t = ((dt.Year - 2000) * 12 * 31 + (dt.Month - 1) * 31 + (dt.Day - 1)) * (24 * 60 * 60) + dt.Hour * 60 * 60 + dt.Minute * 60 + dt.Second;
 
-                int ret = SetDeviceParam(h, t.ToString());
+                int ret = SetDeviceParam(h, "DateTime=" + t);
 
                 StartRealTimeReads();
                 if (ret >= 0)
@@ -955,7 +959,9 @@ namespace ZKC3Connector
                             {
 
                             }
-                            retDataTable.Rows.Add(dwEnrollNumber.ToString(), card_number, eventoC, vworkcode, atime, "-1", -1);
+                            // By period, only records from startDate to endDate are returned.
+                            if (!byPeriod || (atime >= startDate && atime <= endDate))
+                                retDataTable.Rows.Add(dwEnrollNumber.ToString(), card_number, eventoC, vworkcode, atime, "-1", -1);
                         }
                     }
                 }
@@ -1074,10 +1080,10 @@ namespace ZKC3Connector
                 strUserParams.Append("\r\n");
             }
 
+            int ret;
             try
             {
-                // The return code is ignored. The method returns true unless the call throws.
-                SetDeviceData(h, "userauthorize", strUserParams.ToString(), "");
+                ret = SetDeviceData(h, "userauthorize", strUserParams.ToString(), "");
 
                 StartRealTimeReads();
             }
@@ -1090,7 +1096,7 @@ namespace ZKC3Connector
                 return false;
             }
 
-            return true;
+            return ret >= 0;
         }
 
         public override bool EnableUser(int enrollNumber, bool enable)
@@ -1219,9 +1225,10 @@ namespace ZKC3Connector
                 this.Disconnect();
                 ConnectEthernet();
 
-                // Only the pin and the card number reach the device. Name, password, privilege,
-                // enabled and hasAccess are not sent.
-                string strParam = "Pin= " + dwEnrollNumber + "\tCardNo= " + RFIDCardnumber;
+                // The pin, the card number and the password reach the device. Name, privilege,
+                // enabled and hasAccess are not sent: the panel's user table, as GetUserInfo reads
+                // it, has no field for them.
+                string strParam = "Pin= " + dwEnrollNumber + "\tCardNo= " + RFIDCardnumber + "\tPassword= " + password;
 
                 if (SetDeviceData(h, "user", strParam, "") >= 0)
                 {

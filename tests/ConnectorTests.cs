@@ -74,6 +74,7 @@ namespace ZKC3Connector.Tests
             connector.UserVerify += (sender, e) => events.Add(e);
             Assert.True(connector.SetUserInfo(1001, "Ana", "", 0, true, "555", "", ""));
 
+            _panel.LiveEvents.Enqueue("2026-12-14 10:00:00,1001,555,1\r");
             _panel.ShowCard("999", 2);
             _panel.ShowCard("555", 1);
             Pump(() => events.Count > 0, 8);
@@ -112,13 +113,14 @@ namespace ZKC3Connector.Tests
         public void UsersReadBackWithTheirCardsAndGroupKeepsTheCard()
         {
             Connector connector = Create();
-            Assert.True(connector.SetUserInfo(1001, "Ana", "", 0, true, "555", "", ""));
+            Assert.True(connector.SetUserInfo(1001, "Ana", "4321", 0, true, "555", "", ""));
             Assert.True(connector.SetUserInfo(1002, "Rui", "", 0, true, "556", true, "1", "", ""));
             Assert.True(connector.SetUserGroup(1001, "3", 0));
 
             DataRow one = Assert.Single(connector.GetUserInfo(1001).Rows.Cast<DataRow>());
             Assert.Equal("1001", one["dwEnrollNumber"]);
             Assert.Equal("555", one["RFIDCardnumber"]);
+            Assert.Equal("4321", one["password"]);
             Assert.Equal("3", _panel.Tables["user"][0]["Group"]);
             foreach (DataTable all in new[] { connector.GetAllUserInfo(), connector.GetAllUserInfo(false, false, false) })
                 Assert.Equal(new[] { "1001:555", "1002:556" }, all.Rows.Cast<DataRow>().Select(row => row["dwEnrollNumber"] + ":" + row["RFIDCardnumber"]));
@@ -140,6 +142,7 @@ namespace ZKC3Connector.Tests
             Assert.Equal("1001", record["dwEnrollNumber"]);
             Assert.Equal(555, record["cardNumber"]);
             Assert.InRange(((DateTime)record["time"] - DateTime.Now.AddHours(shift)).TotalSeconds, -60, 60);
+            Assert.Empty(connector.GetGeneralLogData(true, DateTime.Now.AddDays(-2), DateTime.Now.AddDays(-1)).Rows);
             Assert.Equal(record.ItemArray, Assert.Single(connector.GetNewRecords().Rows.Cast<DataRow>()).ItemArray);
         }
 
@@ -152,6 +155,8 @@ namespace ZKC3Connector.Tests
             _panel.Tables["holiday"].Add(new Dictionary<string, string> { { "Holiday", "20261225" } });
             _panel.ShowCard("555", 1);
 
+            Assert.False(connector.ClearLog(true, DateTime.Now.AddDays(-2), DateTime.Now.AddDays(-1)));
+            Assert.NotEmpty(_panel.Tables["transaction"]);
             Assert.True(connector.ClearLog(false, DateTime.Now, DateTime.Now));
             Assert.Empty(_panel.Tables["transaction"]);
             Assert.NotEmpty(_panel.Tables["user"]);
@@ -175,6 +180,9 @@ namespace ZKC3Connector.Tests
             Assert.Equal("2", timeZone["TimezoneId"]);
             Assert.Equal("52430530", timeZone["MonTime1"]);
             Assert.Equal(new[] { "1001/1", "1001/2" }, _panel.Tables["userauthorize"].Select(row => row["Pin"] + "/" + row["AuthorizeTimezoneId"]));
+
+            var nowhere = new Connector("8", "none", "lobby", 0, "127.0.0.2", 4370, true, 1, true, true, false, false, false, false, 0);
+            Assert.False(nowhere.SetUserTZ(1001, new ArrayList { 1 }));
         }
     }
 }

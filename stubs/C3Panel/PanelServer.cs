@@ -28,7 +28,7 @@ namespace C3Panel
         public readonly Dictionary<int, DateTime> DoorOpenUntil = new Dictionary<int, DateTime>();
 
         private readonly object _lock = new object();
-        private readonly Queue<string> _liveEvents = new Queue<string>();
+        public readonly Queue<string> LiveEvents = new Queue<string>();
         private readonly List<TcpClient> _clients = new List<TcpClient>();
         private TimeSpan _clockOffset = TimeSpan.Zero;
         private TcpListener _listener;
@@ -69,7 +69,7 @@ namespace C3Panel
                 string pin = user == null ? "0" : Value(user, "Pin");
                 int eventCode = user == null ? UnregisteredCardEvent : 0;
                 DateTime now = Now;
-                _liveEvents.Enqueue(string.Format(CultureInfo.InvariantCulture, "{0:yyyy-MM-dd HH:mm:ss},{1},{2},{3},0,{4},{5}\r", now, pin, card, door, eventCode, CardVerifyMode));
+                LiveEvents.Enqueue(string.Format(CultureInfo.InvariantCulture, "{0:yyyy-MM-dd HH:mm:ss},{1},{2},{3},0,{4},{5}\r", now, pin, card, door, eventCode, CardVerifyMode));
                 Tables["transaction"].Add(new Dictionary<string, string>
                 {
                     { "Cardno", card }, { "Pin", pin }, { "DoorID", door.ToString() }, { "VerifyType", CardVerifyMode.ToString() },
@@ -161,7 +161,11 @@ namespace C3Panel
                     Log("DeleteDeviceData: table " + args[1] + " emptied");
                     return 0;
                 case "SetDeviceParam":
-                    return SetClock(int.Parse(args[1]));
+                    // Item values are name=value pairs; the clock is the item DateTime.
+                    if (args[1].StartsWith("DateTime="))
+                        return SetClock(int.Parse(args[1].Substring("DateTime=".Length)));
+                    Log("SetDeviceParam: no DateTime item in " + args[1]);
+                    return -1;
                 case "GetDeviceData":
                     return Query(args[1], args[3], out answer);
                 case "SetDeviceData":
@@ -176,9 +180,9 @@ namespace C3Panel
             var text = new StringBuilder();
             int count = 0;
             // Whole records only, leaving room for the library's terminating zero.
-            while (_liveEvents.Count > 0 && text.Length + _liveEvents.Peek().Length < size)
+            while (LiveEvents.Count > 0 && text.Length + LiveEvents.Peek().Length < size)
             {
-                text.Append(_liveEvents.Dequeue());
+                text.Append(LiveEvents.Dequeue());
                 count++;
             }
             answer = text.ToString();
