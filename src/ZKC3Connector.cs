@@ -154,7 +154,7 @@ namespace ZKC3Connector
             string ResultS = "";
             string[] StrArr = null;
             string[] Arr = null;
-            byte[] Buffer256 = new byte[256];
+            byte[] Buffer256 = new byte[BufferSize];
 
             DateTime vtme = new DateTime();
 
