@@ -624,14 +624,14 @@ namespace ZKC3Connector
                 // it.
                 int BufferSize = 1048576;
                 byte[] buffer = new byte[BufferSize];
-                string valuesAllowed = "user";		//the name of parameter or the name of the data table
+                string tableName = "user";		//the name of parameter or the name of the data table
                 string filename = "*";	//the name of parameter or the name of the data table
                 // Limits the query to one pin. The space after '=' is kept as the format sent to
                 // the device.
                 string filter = "Pin= " + dwEnrollNumber;   //filter included to retrive only information about specified user
                 string options = "";			//if the table is*, in the options can be included "size=num" to return how many record do you want.
 
-                int ret = GetDeviceData(h, ref buffer[0], BufferSize, valuesAllowed, filename, filter, options);
+                int ret = GetDeviceData(h, ref buffer[0], BufferSize, tableName, filename, filter, options);
                 if (ret >= 0)
                 {
                     DataTable fingerTmpsTable = GenerateFingerTable();
@@ -697,12 +697,12 @@ namespace ZKC3Connector
 
                 int BufferSize = 1048576;
                 byte[] buffer = new byte[BufferSize];
-                string valuesAllowed = "user";   //the name of parameter or the name of the data table
+                string tableName = "user";   //the name of parameter or the name of the data table
                 string filename = "*";	//the name of parameter or the name of the data table
                 string filter = "";  //filter included to retrive only information about specified user
                 string options = "";                         //if the table is*, in the options can be included "size=num" to return how many record do you want.
 
-                int ret = GetDeviceData(h, ref buffer[0], BufferSize, valuesAllowed, filename, filter, options);
+                int ret = GetDeviceData(h, ref buffer[0], BufferSize, tableName, filename, filter, options);
                 if (ret >= 0)
                 {
                     int enrollNumber = -1;
@@ -888,12 +888,12 @@ namespace ZKC3Connector
 
                 int BufferSize = 1048576;
                 byte[] buffer = new byte[BufferSize];
-                string valuesAllowed = "transaction";		//the name of parameter or the name of the data table
+                string tableName = "transaction";		//the name of parameter or the name of the data table
                 string filename = "*";	//the name of parameter or the name of the data table
                 string filter = "";		//filter included to retrive only information about specified user
                 string options = "";			//if the table is*, in the options can be included "size=num" to return how many record do you want.
 
-                int ret = GetDeviceData(h, ref buffer[0], BufferSize, valuesAllowed, filename, filter, options);
+                int ret = GetDeviceData(h, ref buffer[0], BufferSize, tableName, filename, filter, options);
                 if (ret >= 0)
                 {
                     string Result = System.Text.Encoding.Default.GetString(buffer);
