@@ -114,8 +114,6 @@ namespace ZKC3Connector
 
         public override bool ConnectEthernet()
         {
-            bool Result = false;
-
             try
             {
                 // The port is fixed at 4370 whatever this.Port holds. The timeout is 5000 ms and
@@ -132,8 +130,7 @@ namespace ZKC3Connector
                     this._connected = false;
                 else
                     this._connected = true;
-                Result = this._connected;
-                return Result;
+                return this._connected;
             }
             catch (Exception ex)
             {
@@ -752,9 +749,7 @@ namespace ZKC3Connector
         {
             try
             {
-                int ret = -1;
-
-                return ret;
+                return -1;
             }
             catch
             {
@@ -769,9 +764,7 @@ namespace ZKC3Connector
         {
             try
             {
-                string ret = string.Empty;
-
-                return ret;
+                return string.Empty;
             }
             catch
             {
@@ -786,9 +779,7 @@ namespace ZKC3Connector
         {
             try
             {
-                string ret = string.Empty;
-
-                return ret;
+                return string.Empty;
             }
             catch
             {
@@ -1252,13 +1243,11 @@ namespace ZKC3Connector
 
         private bool ConnectEthernetWithoutRelease()
         {
-            var Result = false;
-
             try
             {
                 // Always returns false. No connection is attempted, and the error event is never
                 // raised here.
-                return Result;
+                return false;
             }
             catch (Exception ex)
             {
