@@ -149,11 +149,11 @@ namespace ZKC3Connector
             int ret = 0;
             int BufferSize = 256;
             string ResultS = "";
-            string[] StrArr = null;
-            string[] Arr = null;
+            string[] records = null;
+            string[] fields = null;
             byte[] Buffer256 = new byte[BufferSize];
 
-            DateTime vtme = new DateTime();
+            DateTime vtime = new DateTime();
 
 
             int vemployee = 0;
@@ -173,24 +173,24 @@ namespace ZKC3Connector
                     // Encoding.Default is the system ANSI code page. The whole buffer is decoded,
                     // including any zero bytes after the last record.
                     ResultS = System.Text.Encoding.Default.GetString(Buffer256);
-                    StrArr = ResultS.Split('\r');
+                    records = ResultS.Split('\r');
 
-                    foreach (String str1 in StrArr)
+                    foreach (String str1 in records)
                     {
-                        Arr = str1.Split(',');
-                        if (Arr.Length > 6)
+                        fields = str1.Split(',');
+                        if (fields.Length > 6)
                         {
                             // Records whose employee field is "0" are not reported. Field 0 is the
                             // event time, 1 the employee, 5 the event code and 6 the verify mode.
-                            if (Arr[1] != "0")
+                            if (fields[1] != "0")
                             {
                                 //parametros para alocar as variaveis do banco de dados
-                                vtme = Convert.ToDateTime(Arr[0]);
-                                vemployee = Convert.ToInt32(Arr[1]);
-                                vevent = Convert.ToInt32(Arr[5]);
-                                vverify = Convert.ToInt32(Arr[6]);
+                                vtime = Convert.ToDateTime(fields[0]);
+                                vemployee = Convert.ToInt32(fields[1]);
+                                vevent = Convert.ToInt32(fields[5]);
+                                vverify = Convert.ToInt32(fields[6]);
 
-                                UserVerify(this, new DeviceConnections.DeviceConnVerifyEventArgs(_idDevice, _name, _ip, vemployee, vverify, vtme, vevent, "-1", "-1", -1, -1));
+                                UserVerify(this, new DeviceConnections.DeviceConnVerifyEventArgs(_idDevice, _name, _ip, vemployee, vverify, vtime, vevent, "-1", "-1", -1, -1));
                             }
                         }
                     }
@@ -633,21 +633,21 @@ namespace ZKC3Connector
                 {
                     DataTable fingerTmpsTable = GenerateFingerTable();
                     string Result = System.Text.Encoding.Default.GetString(buffer);
-                    String[] Arr = Result.Split('\r');
+                    String[] lines = Result.Split('\r');
 
-                    foreach (String str1 in Arr)
+                    foreach (String str1 in lines)
                     {
-                        String[] StrArr = str1.Split(',');
+                        String[] fields = str1.Split(',');
                         // Lines need at least 6 fields. The header line contains "CardNo" and is
                         // skipped. Field 0 is the card, 1 the pin and 2 the password.
-                        if (StrArr.Length >= 6
-                          && !StrArr[0].Contains("CardNo")
+                        if (fields.Length >= 6
+                          && !fields[0].Contains("CardNo")
                         )
                         {
-                            dwEnrollNumber = Convert.ToInt32(StrArr[1]);
-                            dwPassword = StrArr[2];
+                            dwEnrollNumber = Convert.ToInt32(fields[1]);
+                            dwPassword = fields[2];
                             dwEnabled = true;
-                            RFIDCardnumber = StrArr[0];
+                            RFIDCardnumber = fields[0];
                         }
                     }
 
